@@ -1,0 +1,28 @@
+using UnityEngine;
+using Umeng;
+
+public class UmengAndroidLifeCycleCallBack : MonoBehaviour
+{
+    void Awake()
+    {
+        // Kept across scene loads so pause, resume and quit are reported everywhere.
+        DontDestroyOnLoad(transform.gameObject);
+    }
+
+    void OnApplicationPause(bool isPause)
+    {
+        if (isPause)
+        {
+            Analytics.onPause();
+        }
+        else
+        {
+            Analytics.onResume();
+        }
+    }
+
+    void OnApplicationQuit()
+    {
+        Analytics.onKillProcess();
+    }
+}
