@@ -157,7 +157,7 @@ public class GameManager : MonoBehaviour {
 
     public void playIndexBGM()
     {
-
+        GameInfo.instance.ChangeBGMusicAudio(GameInfo.instance.GetBGMusicType());
     }
 
     void setBg()

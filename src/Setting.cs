@@ -52,6 +52,14 @@ public class Setting : MonoBehaviour
 
     public void OnBGMusicSelect()
     {
+        Toggle toggle = GetSelectedToggle;
+        if (toggle != null)
+        {
+            int type = int.Parse(toggle.name);
+            PlayerPrefs.SetInt("BGMusicType", type);
+            PlayerPrefs.Save();
+            GameInfo.instance.ChangeBGMusicAudio(type);
+        }
     }
 
     public void SetBGMusicType()

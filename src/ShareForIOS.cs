@@ -15,6 +15,6 @@ public class ShareForIOS : MonoBehaviour
     }
     public void ShareApp()
     {
-
+        Application.OpenURL(ShareUrl);
     }
 }
