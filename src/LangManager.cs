@@ -67,15 +67,15 @@ public class LangManager
 
         string path = Path.Combine("Lang", language);
 
-        // Split on '=' keeps only the first two parts, so a value containing '=' is cut short.
-        // Lines end at '\n' only, so a '\r' stays on the value. A duplicate key throws from Add.
+        // Split at the first '=' only, so a value may hold '='. A '\r' before the '\n' is dropped.
+        // A repeated key keeps its last value.
         foreach (var pairs in Resources.Load<TextAsset>(path).text.Split('\n'))
         {
             if (pairs is null) continue;
 
-            var split = pairs.Split('=');
+            var split = pairs.TrimEnd('\r').Split(new[] { '=' }, 2);
             if (split.Length < 2) continue;
-            dic.Add(split[0], split[1]);
+            dic[split[0]] = split[1];
 
         }
     }

@@ -130,11 +130,12 @@ public class Toys : MonoBehaviour
     {
         if (isRunning)
         {
-            transform.position = Vector3.MoveTowards(transform.position, curPoint, speed * Time.deltaTime);
+            Vector3 target = transform.parent.TransformPoint(curPoint);
+            transform.position = Vector3.MoveTowards(transform.position, target, speed * Time.deltaTime);
             Vector3 bac = transform.eulerAngles;
             Vector2 self = Vector2.zero;
-            self.x = transform.position.x - curPoint.x;
-            self.y = transform.position.y - curPoint.y;
+            self.x = transform.position.x - target.x;
+            self.y = transform.position.y - target.y;
             // Angle from target to creature plus 90; a target directly to the right gives 180 + 90
             // = 270.
             float angle = Mathf.Atan2(self.y, self.x) * Mathf.Rad2Deg + 90;

@@ -117,6 +117,8 @@ namespace UnityEngine
             set => localPosition = parent == null ? value : value - parent.position;
         }
 
+        public Vector3 TransformPoint(Vector3 point) => position + point;
+
         public Transform GetChild(int index) => children[index];
 
         public void SetParent(Transform newParent)

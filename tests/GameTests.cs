@@ -67,6 +67,7 @@ public class GameTests
         var start = creature.localPosition;
         Run("wait 0.5");
         Assert.NotEqual(start, creature.localPosition);
+        Find("Ground").transform.localPosition = new Vector3(0, 300, 0); // the origin is the parent's
         creature.localPosition = new Vector3(2000, 0, 0);
         Run("wait 0.5");
         Assert.InRange(creature.localPosition.x, 1990, 1999);
