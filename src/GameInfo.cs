@@ -82,7 +82,7 @@ public class GameInfo : MonoBehaviour
         string prefabsPath = System.IO.Path.Combine("Prefab", "SettingDialog");
         // Needs a loaded Resources prefab at Prefab/SettingDialog and an object tagged UICanvas in
         // the scene; the dialog is parented under that canvas.
-        GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>(prefabsPath), canvas.transform);
+        Instantiate(Resources.Load<GameObject>(prefabsPath), canvas.transform);
     }
     #region 游戏音效
     public void PlayShe()
