@@ -80,14 +80,14 @@ public class Toys : MonoBehaviour
         // JIGUANG shrinks the layout instead of the skeleton graphic.
         if (GameInfo.instance.playType != PlayType.JIGUANG)
         {
-            Tween LayoutTween = DOTween.Sequence().SetDelay(0.5f).Append(skeletonGraphic.gameObject.transform.DOScale(Vector3.zero, 0.5f).SetEase(Ease.OutBack)).OnComplete(delegate ()
+            DOTween.Sequence().SetDelay(0.5f).Append(skeletonGraphic.gameObject.transform.DOScale(Vector3.zero, 0.5f).SetEase(Ease.OutBack)).OnComplete(delegate ()
             {
                 GameManager.instance.removeElement(this.gameObject);
                 Destroy(this.gameObject);
 
             });
         } else {
-            Tween LayoutTween = DOTween.Sequence().SetDelay(0.5f).Append(layout.transform.DOScale(Vector3.zero, 0.5f).SetEase(Ease.OutBack)).OnComplete(delegate ()
+            DOTween.Sequence().SetDelay(0.5f).Append(layout.transform.DOScale(Vector3.zero, 0.5f).SetEase(Ease.OutBack)).OnComplete(delegate ()
             {
                 GameManager.instance.removeElement(this.gameObject);
                 Destroy(this.gameObject);
