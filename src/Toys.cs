@@ -16,7 +16,7 @@ public class Toys : MonoBehaviour
     private float minPos_x = -1010;
     [SerializeField] protected SkeletonGraphic skeletonGraphic;
     [SerializeField] protected GameObject layout;
-    [RangeAttribute(1, 10)]
+    [Range(1, 10)]
     public float speed = 1f;
     private Vector3 curPoint;
     private bool isRunning;
