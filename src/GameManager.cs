@@ -62,8 +62,8 @@ public class GameManager : MonoBehaviour {
         else
         {
             LockOff();
-            SetButtonVisible(gHome.gameObject, lockAnchor.transform, value);
-            SetButtonVisible(gSetting.gameObject, lockAnchor.transform, value);
+            SetButtonVisible(gHome, lockAnchor, value);
+            SetButtonVisible(gSetting, lockAnchor, value);
         }
        
     }

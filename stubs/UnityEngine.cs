@@ -58,7 +58,6 @@ namespace UnityEngine
         internal GameObject(Func<Transform, GameObject> prefab) => this.prefab = prefab;
 
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public string tag { get; set; }
         public bool activeSelf { get; private set; } = true;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
