@@ -69,7 +69,7 @@ public class Setting : MonoBehaviour
         var toggleList = musicToggleGroup.GetComponentsInChildren<Toggle>();
         foreach (var toggle in toggleList)
         {
-            if (toggle.name.ToString().Equals(GameInfo.instance.GetBGMusicType().ToString()))
+            if (toggle.name.Equals(GameInfo.instance.GetBGMusicType().ToString()))
             {
                 toggle.isOn = true;
                 return;
